@@ -130,6 +130,7 @@ namespace NBioServicex32
         }
     }
 
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class NBioSrvx32 : INBioSrvx32
     {
         NBioBSPCOMLib.NBioBSP objNBioBSP;

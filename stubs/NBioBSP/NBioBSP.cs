@@ -39,7 +39,7 @@ namespace NBioBSPCOMLib
             return FirPrefix + Convert.ToBase64String(bytes);
         }
 
-        static byte[] FromFir(object fir)
+        internal static byte[] FromFir(object fir)
         {
             string text = fir as string;
             if (text == null || !text.StartsWith(FirPrefix))

@@ -153,6 +153,15 @@ namespace NBioServicex32.Tests
         }
 
         [Fact]
+        public void EnrollFPWithNoEnrollmentServiceAnswersAnError()
+        {
+            var enrolled = service.EnrollFP(0, "", 1, 5, 0);
+
+            Assert.True(enrolled.Error);
+            Assert.Equal("", enrolled.TextEncodedFir);
+        }
+
+        [Fact]
         public void OneServiceKeepsTheListBetweenCallsOverItsEndpoint()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

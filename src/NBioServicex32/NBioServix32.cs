@@ -266,6 +266,8 @@ namespace NBioServicex32
                 result.Error = true;
                 result.ErrorCode = objDevice.ErrorCode;
                 result.ErrorDesc = objDevice.ErrorDescription;
+
+                return result;
             }
 
             objExtraction.WindowStyle = 1;
@@ -450,6 +452,8 @@ namespace NBioServicex32
                 result.Error = true;
                 result.ErrorCode = objDevice.ErrorCode;
                 result.ErrorDesc = objDevice.ErrorDescription;
+
+                return result;
             }
 
             objExtraction.WindowStyle = 1;

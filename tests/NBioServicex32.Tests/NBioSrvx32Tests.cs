@@ -150,6 +150,13 @@ namespace NBioServicex32.Tests
             result = service.VerifyMatchUsingHamster("c1", 0, 5);
             Assert.False(result.Result);
             Assert.Equal("", result.MatchKey);
+            Assert.False(result.Error);
+
+            result = service.VerifyMatchUsingHamster("c1", 9, 5);
+            Assert.False(result.Result);
+            Assert.True(result.Error);
+            Assert.NotEqual(0, result.ErrorCode);
+            Assert.NotEqual("", result.ErrorDesc);
         }
 
         [Fact]

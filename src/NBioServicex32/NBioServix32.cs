@@ -181,7 +181,7 @@ namespace NBioServicex32
 
                 NBioDevice mDevice = new NBioDevice(objDevice.get_EnumDeviceNameID(i), mAllowAutoOn, objDevice.get_EnumDeviceName(i));
 
-                m_devices.Add(mDevice.DeviceId, mDevice);
+                m_devices[mDevice.DeviceId] = mDevice;
                 m_devlist.Add(mDevice);
             }
 
@@ -201,10 +201,13 @@ namespace NBioServicex32
                 NBioServicex32.NBio32Enroll.NBioEnrolledFP _er = _f.EnrollFP(DeviceID, StoredTextFIR, MaxFingerCount, SecurityLevel, ParentWindowHandle);
 
                 NBioEnrolledFP enrolledfir = new NBioEnrolledFP(_er.TextEncodedFir, _er.ByteFir, _er.FingerCount);
+                enrolledfir.Error = _er.Error;
+                _f.Close();
                 return enrolledfir;
             }
             catch (System.Exception)
             {
+                _f.ChannelFactory.Abort();
                 NBioEnrolledFP enrolledfir = new NBioEnrolledFP();
                 enrolledfir.Error = true;
 
@@ -518,6 +521,7 @@ namespace NBioServicex32
 
             if (objMatching.ErrorCode != 0)
             {
+                result.Error = true;
                 result.ErrorCode = objMatching.ErrorCode;
                 result.ErrorDesc = objMatching.ErrorDescription;
             }

@@ -195,19 +195,19 @@ namespace NBioServicex32
 
             Uri uri = new Uri("net.pipe://localhost/NBioEnrollService");
             EndpointAddress endPoint = new EndpointAddress(uri);
-            NBio32EnrollClient _f = new NBio32EnrollClient(binding, endPoint);
+            NBio32EnrollClient enrollClient = new NBio32EnrollClient(binding, endPoint);
             try
             {
-                NBioServicex32.NBio32Enroll.NBioEnrolledFP _er = _f.EnrollFP(DeviceID, StoredTextFIR, MaxFingerCount, SecurityLevel, ParentWindowHandle);
+                NBioServicex32.NBio32Enroll.NBioEnrolledFP enrollReply = enrollClient.EnrollFP(DeviceID, StoredTextFIR, MaxFingerCount, SecurityLevel, ParentWindowHandle);
 
-                NBioEnrolledFP enrolledfir = new NBioEnrolledFP(_er.TextEncodedFir, _er.ByteFir, _er.FingerCount);
-                enrolledfir.Error = _er.Error;
-                _f.Close();
+                NBioEnrolledFP enrolledfir = new NBioEnrolledFP(enrollReply.TextEncodedFir, enrollReply.ByteFir, enrollReply.FingerCount);
+                enrolledfir.Error = enrollReply.Error;
+                enrollClient.Close();
                 return enrolledfir;
             }
             catch (System.Exception)
             {
-                _f.ChannelFactory.Abort();
+                enrollClient.ChannelFactory.Abort();
                 NBioEnrolledFP enrolledfir = new NBioEnrolledFP();
                 enrolledfir.Error = true;
 

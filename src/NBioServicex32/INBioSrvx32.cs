@@ -7,7 +7,7 @@ namespace NBioServicex32
     public interface INBioSrvx32
     {
         [OperationContractAttribute()]
-        System.Collections.Generic.List<NBioDevice> CheckDevice(int DeviceID);
+        List<NBioDevice> CheckDevice(int DeviceID);
         [OperationContractAttribute()]
         NBioEnrolledFP EnrollFP(int DeviceID, string StoredTextFIR, int MaxFingerCount, int SecurityLevel, int ParentWindowHandle);
         [OperationContractAttribute()]

@@ -279,9 +279,7 @@ namespace NBioServicex32
 
             objDevice.Close(DeviceId);
 
-            string capturedFp;
-
-            capturedFp = objExtraction.TextEncodeFIR;
+            string capturedFp = objExtraction.TextEncodeFIR;
 
             if (capturedFp == null) { capturedFp = ""; }
 
@@ -464,11 +462,7 @@ namespace NBioServicex32
 
             objDevice.Close(DeviceId);
 
-            string capturedFp;
-
-            capturedFp = objExtraction.TextEncodeFIR;
-
-            result.MatchKey = capturedFp;
+            result.MatchKey = objExtraction.TextEncodeFIR;
             result.Result = true;
 
             return result;
